@@ -18,14 +18,26 @@ namespace UnityEngine
         internal const float step = 0.02f;
         internal static float time;
         internal static List<GameObject> objects = new List<GameObject>();
-        static List<KeyValuePair<MonoBehaviour, IEnumerator>> routines = new List<KeyValuePair<MonoBehaviour, IEnumerator>>();
-        static Dictionary<IEnumerator, float> waits = new Dictionary<IEnumerator, float>();
+        static List<Routine> routines = new List<Routine>();
+
+        class Routine
+        {
+            public MonoBehaviour owner;
+            public IEnumerator body;
+            public float wait;
+
+            public bool Advance()
+            {
+                bool more = body.MoveNext();
+                wait = body.Current is WaitForSeconds seconds ? seconds.seconds : 0;
+                return more;
+            }
+        }
 
         public static void NewScene()
         {
             objects.Clear();
             routines.Clear();
-            waits.Clear();
             time = 0;
         }
 
@@ -40,26 +52,19 @@ namespace UnityEngine
             Send("FixedUpdate", false);
             Send("Update", false);
             time += step;
-            foreach (var routine in routines.ToArray())
+            foreach (Routine routine in routines.ToArray())
             {
-                if (routine.Key == null || !routine.Key.gameObject.activeSelf)
-                    routines.Remove(routine);
-                else if ((waits[routine.Value] -= step) <= 0.0001f && !Advance(routine.Value))
+                bool alive = routine.owner != null && routine.owner.gameObject.activeSelf;
+                if (!alive || ((routine.wait -= step) <= 0.0001f && !routine.Advance()))
                     routines.Remove(routine);
             }
         }
 
-        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body)
         {
-            if (Advance(routine))
-                routines.Add(new KeyValuePair<MonoBehaviour, IEnumerator>(owner, routine));
-        }
-
-        static bool Advance(IEnumerator routine)
-        {
-            bool more = routine.MoveNext();
-            waits[routine] = routine.Current is WaitForSeconds wait ? wait.seconds : 0;
-            return more;
+            Routine routine = new Routine { owner = owner, body = body };
+            if (routine.Advance())
+                routines.Add(routine);
         }
 
         static void Send(string message, bool evenDisabled)
