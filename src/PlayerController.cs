@@ -175,9 +175,9 @@ public class PlayerController : MonoBehaviour
             {
                 energyCurrent = 0;
             }
-            if (healthCurrent > 100)
+            if (healthCurrent > healthMax)
             {
-                healthCurrent = 100;
+                healthCurrent = healthMax;
             }
         }
     }
@@ -1006,11 +1006,11 @@ if (gm.playerInfo.LevelCurrent == 15)
         // The percentage uses integer division. For example, 30 of 125 gives 24.
         if (healthCurrent * 100 / healthMax <= 25)
         {
+            inHp.SetBool("LOW", hpCheck > healthCurrent);
             if (hpCheck > healthCurrent)
             {
                 hpCheck = healthCurrent;
             }
-            inHp.SetBool("LOW", hpCheck > healthCurrent);
         }
         else
         {

@@ -121,6 +121,11 @@ public class GameTests
         s.pc.healthCurrent = 20;
         Play(s, "heal");
         Assert.Equal(new[] { 70, 20, 70 }, new[] { s.pc.healthCurrent, s.pc.energyCurrent, s.pc.waterCurrent });
+        // The cap is healthMax, not 100.
+        s.pc.healthMax = 200;
+        s.pc.energyCurrent = s.pc.waterCurrent = 100;
+        Play(s, "heal");
+        Assert.Equal(170, s.pc.healthCurrent);
     }
 
     [Fact]
@@ -331,6 +336,10 @@ public class GameTests
         Play(s, "wait 0.02");
         Assert.Equal(new[] { 0.5f, 0.4f, 0.3f, 0.2f }, new[] { s.pc.barHealth.fillAmount, s.pc.barEnergy.fillAmount, s.pc.barFood.fillAmount, s.pc.barWater.fillAmount });
         Assert.Equal("1", s.pc.counterLEVEL.text);
+        // Health falling within its last quarter sets the LOW indicator.
+        s.pc.healthCurrent = 20;
+        Play(s, "wait 0.02");
+        Assert.True(s.pc.inHp.GetBool("LOW"));
     }
 
     [Fact]
