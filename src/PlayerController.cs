@@ -267,19 +267,19 @@ public class PlayerController : MonoBehaviour
             if (gm.JoyPos.y > 0.8f)
             {
                 animstate = 1;
-                vel += base.transform.forward * runSpeed * 3f / 2f * Time.fixedDeltaTime * gm.JoyPos.y * speedFocus;
+                vel += transform.forward * runSpeed * 3f / 2f * Time.fixedDeltaTime * gm.JoyPos.y * speedFocus;
             }
             else
                 if (gm.JoyPos.y < 0.8f && gm.JoyPos.y > 0f)
             {
                 animstate = 2;
-                vel += base.transform.forward * runSpeed * Time.fixedDeltaTime * gm.JoyPos.y * speedFocus / 1.5f;
+                vel += transform.forward * runSpeed * Time.fixedDeltaTime * gm.JoyPos.y * speedFocus / 1.5f;
             }
             else
                 if (gm.JoyPos.y < 0f)
             {
                 animstate = 5;
-                vel += base.transform.forward * runSpeed * Time.fixedDeltaTime * gm.JoyPos.y / 3f * speedFocus;
+                vel += transform.forward * runSpeed * Time.fixedDeltaTime * gm.JoyPos.y / 3f * speedFocus;
             }
             player.transform.Translate(vel);
             // Pitch follows speed relative to base_runSpeed and is clamped to the range 0.7–3. For
@@ -1036,10 +1036,10 @@ if (gm.playerInfo.LevelCurrent == 15)
             speedFocus = 1;
             speedTimer = 0;
         }
-        barHealth.fillAmount = (float)healthCurrent / (float)healthMax;
-        barEnergy.fillAmount = (float)energyCurrent / (float)energyMax;
-        barFood.fillAmount = (float)foodCurrent / (float)foodMax;
-        barWater.fillAmount = (float)waterCurrent / (float)waterMax;
+        barHealth.fillAmount = (float)healthCurrent / healthMax;
+        barEnergy.fillAmount = (float)energyCurrent / energyMax;
+        barFood.fillAmount = (float)foodCurrent / foodMax;
+        barWater.fillAmount = (float)waterCurrent / waterMax;
         // The clamps and bar fills run in every game state, while the rest of Update runs only
         // during play.
         if (healthCurrent>healthMax)
