@@ -111,8 +111,8 @@ public class PlayerController : MonoBehaviour
     float attackfBack;
     float tenergy;
     bool swimbool;
-    float t;
-    float trft;
+    float statsTimer;
+    float trForwardTimer;
     float oot;
     Rigidbody rbpl;
     [Header("Motion")]
@@ -641,10 +641,10 @@ if (gm.playerInfo.LevelCurrent == 15)
         // The forward marker is flattened to a z-scale of 0.01 for one frame each second, then
         // restored on the next frame.
         trForward.localScale = trforlocalscale;
-        trft += Time.deltaTime;
-        if (trft > 1)
+        trForwardTimer += Time.deltaTime;
+        if (trForwardTimer > 1)
         {
-            trft = 0;
+            trForwardTimer = 0;
             trForward.localScale = new Vector3(trforlocalscale.x, trforlocalscale.y, 0.01f);
         }
         // A level-up happens when XP is above 200 + PLEVEL * 200. For example, PLEVEL 3 needs more
@@ -700,10 +700,10 @@ if (gm.playerInfo.LevelCurrent == 15)
         // Every 4 s, food drops by 2 and water by 1. While either is empty, each costs 1 health
         // per tick and plays the red fade. With maxes of 100, full food lasts 200 s and full water
         // lasts 400 s.
-        t += Time.deltaTime;
-        if (t >4)
+        statsTimer += Time.deltaTime;
+        if (statsTimer >4)
         {
-            t = 0;
+            statsTimer = 0;
             foodCurrent -= 2;
             if (foodCurrent <= 0)
             {
